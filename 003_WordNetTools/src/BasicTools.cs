@@ -42,7 +42,7 @@ namespace WordNetTools
 
     public class BasicTools
     {
-        private const string dictionaryPath = @"e:\Program Files\WordNet\2.1\dict\";
+        private static readonly string dictionaryPath = Environment.GetEnvironmentVariable("WNSEARCHDIR") ?? @"e:\Program Files\WordNet\2.1\dict\";
         
         private string resPath = "";
 

@@ -639,6 +639,6 @@ namespace WordNetTools
             return string.Empty;
         }
 
-        private string dictPath = @"e:\Program Files\WordNet\2.1\dict\";
+        private string dictPath = Environment.GetEnvironmentVariable("WNSEARCHDIR") ?? @"e:\Program Files\WordNet\2.1\dict\";
     }
 }
