@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using Wnlib;
@@ -406,7 +407,7 @@ namespace WordNetTools
         {
             XmlDocument doc = new XmlDocument(); 
             doc.XmlResolver = null;
-            doc.Load(resPath + "\\Responses.xml");
+            doc.Load(Path.Combine(resPath, "Responses.xml"));
             // Reads the first element with the given tag name and picks one of its child nodes at
             // random. If that element is missing, indexing throws.
             XmlNodeList nodes = doc.GetElementsByTagName(type)[0].ChildNodes;
@@ -422,7 +423,7 @@ namespace WordNetTools
             List<string> rez = new List<string>();
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
-            doc.Load(resPath + "\\Words.xml");
+            doc.Load(Path.Combine(resPath, "Words.xml"));
             XmlNodeList nodes = doc.GetElementsByTagName("MeaninglessWords");
             List<string> meaninglessWords = new List<string>();
             foreach (XmlNode node in nodes)
@@ -456,7 +457,7 @@ namespace WordNetTools
         {
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
-            doc.Load(resPath + "\\Words.xml");
+            doc.Load(Path.Combine(resPath, "Words.xml"));
             XmlNodeList nodes = doc.GetElementsByTagName("MeaninglessWords");
             List<string> meaninglessWords = new List<string>();
             foreach (XmlNode node in nodes)

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+public class ChatterTests
+{
+    private readonly List<string> replies = new List<string>();
+    private readonly Chatter.Chatter chatter;
+
+    public ChatterTests()
+    {
+        Folder.Enter("play VB", "the DT", "eat VB", "and CC", "fly VB");
+        chatter = new Chatter.Chatter(Folder.Resources);
+        chatter.ChatterSay += replies.Add;
+    }
+
+    private string Say(string line)
+    {
+        replies.Clear();
+        chatter.SayToChatter(line);
+        return Assert.Single(replies);
+    }
+
+    private static IEnumerable<string> RandomReplies()
+    {
+        return XDocument.Load(Path.Combine(Folder.Resources, "Responses.xml")).Root.Element("Random").Elements().Select(e => e.Value);
+    }
+
+    [Fact]
+    public void DisambiguateGivesEachNounItsSense()
+    {
+        string reply = Say("disambiguate play the violin");
+
+        Assert.StartsWith("Sentence 1:", reply);
+        Assert.Contains("violin - bowed stringed instrument that is the highest member of the violin family", reply);
+    }
+
+    [Fact]
+    public void ParaphraseSwapsANounForASynonym()
+    {
+        Assert.Equal("play the fiddle ", Say("paraphrase play the violin"));
+    }
+
+    [Fact]
+    public void AskRepliesFromATemplateAroundANoun()
+    {
+        string reply = Say("ask what is a violin");
+
+        Assert.Contains("violin", reply, StringComparison.OrdinalIgnoreCase);
+        Assert.DoesNotContain(reply, RandomReplies());
+    }
+
+    [Fact]
+    public void OtherLinesAreAnsweredWholeAndRandomlyWhenNoWordHasASense()
+    {
+        string reply = Say("violin please");
+
+        Assert.Contains("violin", reply, StringComparison.OrdinalIgnoreCase);
+        Assert.DoesNotContain(reply, RandomReplies());
+        Assert.Contains(Say(""), RandomReplies());
+    }
+
+    [Fact]
+    public void VerbContextChoosesTheFruitSense()
+    {
+        Assert.Contains("apple - fruit with red or yellow or green skin", Say("disambiguate eat the apple and eat the pear"));
+    }
+}
