@@ -68,4 +68,13 @@ public class ChatterTests
     {
         Assert.Contains("apple - fruit with red or yellow or green skin", Say("disambiguate eat the apple and eat the pear"));
     }
+
+    [Fact]
+    public void BaseFormStaysInItsOwnSentence()
+    {
+        string reply = Say("disambiguate the geese fly . ok");
+
+        Assert.Contains("goose - ", reply);
+        Assert.Contains("Sentence 2:" + Environment.NewLine + "ok - ", reply);
+    }
 }

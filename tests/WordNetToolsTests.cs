@@ -46,4 +46,11 @@ public class WordNetToolsTests
         Assert.Equal(string.Empty, new PrivonexAlgorithm().CanBeAVerb("zzzz"));
     }
 
+    [Fact]
+    public void LeskPutsTheSenseThatSharesDefinitionWordsFirst()
+    {
+        List<LeskWord> words = new BasicTools(Folder.Resources).LeskAlgorithm(new[] { "bank", "river" });
+
+        Assert.StartsWith("sloping land", words[0].Senses[0].Sense.defn);
+    }
 }

@@ -350,7 +350,7 @@ namespace WordNetTools
         /// Only a subset of the words may be used, for instance nouns or content words.
         /// </summary>
         /// <param name="ambiguousWords">The ambiguous words to disambiguate.</param>
-        public void LeskAlgorithm(string[] ambiguousWords)
+        public List<LeskWord> LeskAlgorithm(string[] ambiguousWords)
         {
             List<LeskWord> Target = new List<LeskWord>();
             int q = 0;
@@ -385,6 +385,7 @@ namespace WordNetTools
             {
                 word.Senses.Sort();
             }
+            return Target;
         }
 
         public int MatchDefinitions(List<string> def1, List<string> def2)

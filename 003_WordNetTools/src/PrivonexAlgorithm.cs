@@ -112,7 +112,6 @@ namespace WordNetTools
                     if (((Search)pair.Value).senses.Count > 0) {
                         myWord = (Search)pair.Value;
                         sentence[wordPosition].Word = myWord.word;
-                        text[text.Count - 1][wordPosition].Word = myWord.word;
                         break;
                     }
                 }
