@@ -29,6 +29,13 @@ public class ChatterTests
         return XDocument.Load(Path.Combine(Folder.Resources, "Responses.xml")).Root.Element("Random").Elements().Select(e => e.Value);
     }
 
+    /// <summary>A reply built from a Responses.xml template around the noun violin.</summary>
+    private static void AssertTemplateReplyAboutViolin(string reply)
+    {
+        Assert.Contains("violin", reply, StringComparison.OrdinalIgnoreCase);
+        Assert.DoesNotContain(reply, RandomReplies());
+    }
+
     [Fact]
     public void DisambiguateGivesEachNounItsSense()
     {
@@ -47,19 +54,13 @@ public class ChatterTests
     [Fact]
     public void AskRepliesFromATemplateAroundANoun()
     {
-        string reply = Say("ask what is a violin");
-
-        Assert.Contains("violin", reply, StringComparison.OrdinalIgnoreCase);
-        Assert.DoesNotContain(reply, RandomReplies());
+        AssertTemplateReplyAboutViolin(Say("ask what is a violin"));
     }
 
     [Fact]
     public void OtherLinesAreAnsweredWholeAndRandomlyWhenNoWordHasASense()
     {
-        string reply = Say("violin please");
-
-        Assert.Contains("violin", reply, StringComparison.OrdinalIgnoreCase);
-        Assert.DoesNotContain(reply, RandomReplies());
+        AssertTemplateReplyAboutViolin(Say("violin please"));
         Assert.Contains(Say(""), RandomReplies());
     }
 
