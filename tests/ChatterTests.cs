@@ -71,6 +71,12 @@ public class ChatterTests
     }
 
     [Fact]
+    public void SuchAsChoosesTheSenseWithThatHypernym()
+    {
+        Assert.Contains("bass - an adult male singer with the lowest voice", Say("disambiguate bass such as singer"));
+    }
+
+    [Fact]
     public void BaseFormStaysInItsOwnSentence()
     {
         string reply = Say("disambiguate the geese fly . ok");

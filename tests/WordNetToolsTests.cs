@@ -47,6 +47,14 @@ public class WordNetToolsTests
     }
 
     [Fact]
+    public void PluralTurnsAFinalYIntoIesOnlyAfterAConsonant()
+    {
+        var tools = new BasicTools(Folder.Resources);
+        Assert.Equal("flies", tools.MakePlural("fly"));
+        Assert.Equal("days", tools.MakePlural("day"));
+    }
+
+    [Fact]
     public void LeskPutsTheSenseThatSharesDefinitionWordsFirst()
     {
         List<LeskWord> words = new BasicTools(Folder.Resources).LeskAlgorithm(new[] { "bank", "river" });

@@ -29,8 +29,10 @@ public class App
     if (line == null) 
      break;
     // The key is the text before the first space and the value is the rest, both trimmed. A
-    // repeated key keeps its first value.
+    // repeated key keeps its first value, and a line with no space is skipped.
     index = line.IndexOf(" ");
+    if (index < 0)
+     continue;
     string key = line.Substring(0, index).Trim();
     string value = line.Substring(index).Trim();
     if (vocalbulary[key] == null)

@@ -161,9 +161,8 @@ namespace WordNetTools
                             possibleAnswers.Add(string.Format(GetRandomResponse("Hyponym"), word.Word, hyponym, MakePlural(word.Word), MakePlural(hyponym), AddIndefiniteArticle(word.Word), AddIndefiniteArticle(hyponym)));
                         }
                         // Takes the text between the first pair of double quotes in the
-                        // definition. With only one quote, the second IndexOf returns -1 and
-                        // Substring throws.
-                        if (word.Sense.defn.Contains('"'))
+                        // definition, when it has a pair.
+                        if (word.Sense.defn.Count(c => c == '"') > 1)
                         {
                             int left = word.Sense.defn.IndexOf("\"") + 1;
                             int right = word.Sense.defn.IndexOf("\"", left);
@@ -207,9 +206,8 @@ namespace WordNetTools
                     return word.Substring(0, word.Length - 3) + "men";
                 if (word.EndsWith("s") || word.EndsWith("sh"))
                     return word + "es";
-                // Turns a final "y" into "ies" only when the second-last and third-last letters
-                // match. A word shorter than three letters that ends in "y" throws here.
-                if (word.EndsWith("y") && word[word.Length - 2] == word[word.Length - 3])
+                // Turns a final "y" into "ies" only after a consonant, as in "fly" and "flies".
+                if (word.EndsWith("y") && word.Length > 1 && !"aeiou".Contains(word[word.Length - 2]))
                     return word.Substring(0, word.Length - 1) + "ies";
                 return word + "s";
             }

@@ -286,7 +286,7 @@ namespace WordNetTools
                     // Matches by the stored Word, which DisambiguateWord may have rewritten to a
                     // base form.
                     if (someWord.Word == word.word && someWord.Sense != null) {
-                        for (int i = wordPos - 1; i > 0; i--) {
+                        for (int i = wordPos - 1; i >= 0; i--) {
                             string verb = CanBeAVerb(someSentence[i]);
                             if (verb != string.Empty) {
                                 nounSataliteSet.Add(someWord);
@@ -394,7 +394,7 @@ namespace WordNetTools
                 foreach (AnalysedWord someWord in someSentence) {
                     string noun = CanBeANoun(someWord);
                     if (noun != string.Empty) {
-                        for (int i = wordPos - 1; i > 0; i--) {
+                        for (int i = wordPos - 1; i >= 0; i--) {
                             string verb = CanBeAVerb(someSentence[i]);
                             if (verb != string.Empty) {
                                 verbSataliteSet.Add(someWord);
@@ -472,7 +472,7 @@ namespace WordNetTools
 
         /// <summary>
         /// Looks for "such as" after the noun in the same sentence, then for a noun-tagged word
-        /// following it.
+        /// following it; the first sense that has that word among its hypernyms wins.
         /// </summary>
         public bool Step7(Search word, int wordPosition, List<AnalysedWord> sentence, List<List<AnalysedWord>> text, out SynSet mySense) {
             PartOfSpeech pos = PartOfSpeech.of("noun");
@@ -491,7 +491,7 @@ namespace WordNetTools
                                     new SearchType("HYPERPTR"),
                                     k + 1);
                                 foreach (System.Collections.DictionaryEntry pair in mySearch.lexemes) {
-                                    if (word.word == ((Lexeme)pair.Key).word) {
+                                    if (candidate == ((Lexeme)pair.Key).word) {
                                         mySense = word.senses[k];
                                         return true;
                                     }
