@@ -278,7 +278,7 @@ namespace WordNetTools
                 return false;
             }
 
-            List<AnalysedWord> nounSataliteSet = new List<AnalysedWord>();
+            List<AnalysedWord> nounSet = new List<AnalysedWord>();
             List<string> verbSet = new List<string>();
             foreach (List<AnalysedWord> someSentence in text) {
                 int wordPos = 0;
@@ -289,7 +289,7 @@ namespace WordNetTools
                         for (int i = wordPos - 1; i >= 0; i--) {
                             string verb = CanBeAVerb(someSentence[i]);
                             if (verb != string.Empty) {
-                                nounSataliteSet.Add(someWord);
+                                nounSet.Add(someWord);
                                 verbSet.Add(verb);
                                 break;
                             }
@@ -321,7 +321,7 @@ namespace WordNetTools
 
                 foreach (System.Collections.DictionaryEntry pair in mySearch.lexemes) {
                     if (myVerb == ((Lexeme)pair.Key).word) {
-                        mySense = nounSataliteSet[i].Sense;
+                        mySense = nounSet[i].Sense;
                         return true;
                     }
                 }
@@ -342,7 +342,7 @@ namespace WordNetTools
                 
                 foreach (System.Collections.DictionaryEntry pair in mySearch.lexemes) {
                     if (myVerb == ((Lexeme)pair.Key).word) {
-                        mySense = nounSataliteSet[i].Sense;
+                        mySense = nounSet[i].Sense;
                         return true;
                     }
                 }
@@ -363,7 +363,7 @@ namespace WordNetTools
                 
                 foreach (System.Collections.DictionaryEntry pair in mySearch.lexemes) {
                     if (myVerb == ((Lexeme)pair.Key).word) {
-                        mySense = nounSataliteSet[i].Sense;
+                        mySense = nounSet[i].Sense;
                         return true;
                     }
                 }
@@ -385,10 +385,10 @@ namespace WordNetTools
                 return false;
             }
 
-            // verbSataliteSet[j] holds the noun and nounSataliteSet[j] the verb before it. Both
+            // nounSet[j] holds the noun and verbSet[j] the verb before it. Both
             // lists are appended together, so index j pairs them.
-            List<AnalysedWord> verbSataliteSet = new List<AnalysedWord>();
-            List<AnalysedWord> nounSataliteSet = new List<AnalysedWord>();
+            List<AnalysedWord> nounSet = new List<AnalysedWord>();
+            List<AnalysedWord> verbSet = new List<AnalysedWord>();
             foreach (List<AnalysedWord> someSentence in text) {
                 int wordPos = 0;
                 foreach (AnalysedWord someWord in someSentence) {
@@ -397,8 +397,8 @@ namespace WordNetTools
                         for (int i = wordPos - 1; i >= 0; i--) {
                             string verb = CanBeAVerb(someSentence[i]);
                             if (verb != string.Empty) {
-                                verbSataliteSet.Add(someWord);
-                                nounSataliteSet.Add(someSentence[i]);
+                                nounSet.Add(someWord);
+                                verbSet.Add(someSentence[i]);
                                 break;
                             }
                         }
@@ -419,9 +419,9 @@ namespace WordNetTools
                     new SearchType("HYPERPTR"),
                     i + 1);
                 foreach (System.Collections.DictionaryEntry pair in mySearch.lexemes) {
-                    for (int j = 0; j < verbSataliteSet.Count; j++) {
-                        if (verbSataliteSet[j].Word == ((Lexeme)pair.Key).word) {
-                            if (AreVerbsRelated(myVerb, nounSataliteSet[j].Word)) {
+                    for (int j = 0; j < nounSet.Count; j++) {
+                        if (nounSet[j].Word == ((Lexeme)pair.Key).word) {
+                            if (AreVerbsRelated(myVerb, verbSet[j].Word)) {
                                 mySense = word.senses[i];
                                 return true;
                             }
@@ -436,9 +436,9 @@ namespace WordNetTools
                     new SearchType("HYPOPTR"),
                     i + 1);
                 foreach (System.Collections.DictionaryEntry pair in mySearch.lexemes) {
-                    for (int j = 0; j < verbSataliteSet.Count; j++) {
-                        if (verbSataliteSet[j].Word == ((Lexeme)pair.Key).word) {
-                            if (AreVerbsRelated(myVerb, nounSataliteSet[j].Word)) {
+                    for (int j = 0; j < nounSet.Count; j++) {
+                        if (nounSet[j].Word == ((Lexeme)pair.Key).word) {
+                            if (AreVerbsRelated(myVerb, verbSet[j].Word)) {
                                 mySense = word.senses[i];
                                 return true;
                             }
@@ -455,9 +455,9 @@ namespace WordNetTools
                     new SearchType("COORDS"),
                     i + 1);
                 foreach (System.Collections.DictionaryEntry pair in mySearch.lexemes) {
-                     for (int j = 0; j < verbSataliteSet.Count; j++) {
-                        if (verbSataliteSet[j].Word == ((Lexeme)pair.Key).word) {
-                            if (AreVerbsRelated(myVerb, nounSataliteSet[j].Word)) {
+                     for (int j = 0; j < nounSet.Count; j++) {
+                        if (nounSet[j].Word == ((Lexeme)pair.Key).word) {
+                            if (AreVerbsRelated(myVerb, verbSet[j].Word)) {
                                 mySense = word.senses[i];
                                 return true;
                             }
