@@ -65,10 +65,9 @@ namespace WordNetTools
         /// <param name="type">Type of search; not used, the overview search is always run.</param>
         public Search SearchWordInWordNet(string word, string partOfSpeech, string type)
         {
-            string dictPath = dictionaryPath;
             // WNCommon.path is shared static state. Each search sets it again before querying the
             // dictionary.
-            WNCommon.path = dictPath;
+            WNCommon.path = dictionaryPath;
             PartOfSpeech pos = PartOfSpeech.of(partOfSpeech);
             SearchType sType = new SearchType(false, "OVERVIEW");
             Search search = new Search(word, false, pos, sType, 0);
@@ -79,8 +78,8 @@ namespace WordNetTools
         {
             List<List<AnalysedWord>> analysedText = TextToAW(question);
 
-            PrivonexAlgorithm x = new PrivonexAlgorithm();
-            analysedText = x.DisambiguateText(analysedText);
+            PrivonexAlgorithm algorithm = new PrivonexAlgorithm();
+            analysedText = algorithm.DisambiguateText(analysedText);
 
             string rez = string.Empty;
             int i = 0;            
@@ -100,11 +99,10 @@ namespace WordNetTools
         {
             List<List<AnalysedWord>> analysedText = TextToAW(question);
 
-            PrivonexAlgorithm x = new PrivonexAlgorithm();
-            analysedText = x.DisambiguateText(analysedText);
+            PrivonexAlgorithm algorithm = new PrivonexAlgorithm();
+            analysedText = algorithm.DisambiguateText(analysedText);
 
             string rez = string.Empty;
-            int i = 0;
             foreach (List<AnalysedWord> sentence in analysedText)
             {                
                 foreach (AnalysedWord word in sentence)
@@ -136,8 +134,8 @@ namespace WordNetTools
                 }
             }
 
-            PrivonexAlgorithm x = new PrivonexAlgorithm();
-            analysedText = x.DisambiguateText(analysedText);
+            PrivonexAlgorithm algorithm = new PrivonexAlgorithm();
+            analysedText = algorithm.DisambiguateText(analysedText);
 
             string rez = string.Empty;
             List<string> possibleAnswers = new List<string>();
@@ -326,17 +324,15 @@ namespace WordNetTools
             if (sentence.Count > 0)
                 analysedText.Add(sentence);
 
-            NLPlib nl, nl2;
-            nl = new NLPlib();
-            nl2 = new NLPlib();
-            foreach (List<AnalysedWord> word in analysedText)
+            NLPlib nl = new NLPlib();
+            foreach (List<AnalysedWord> words in analysedText)
             {
                 // POS tags are assigned by position, so the tagger must return exactly one tag per
                 // word in the sentence.
-                ArrayList taggedSentence = nl2.tag(word);
-                for (int i = 0; i < word.Count; i++)
+                ArrayList taggedSentence = nl.tag(words);
+                for (int i = 0; i < words.Count; i++)
                 {
-                    word[i].POS = (string)taggedSentence[i];
+                    words[i].POS = (string)taggedSentence[i];
                 }
             }
             return analysedText;
