@@ -17,7 +17,7 @@ public class App
  {
   try
   {
-   Hashtable vocalbulary = new Hashtable();
+   Hashtable vocabulary = new Hashtable();
    FileInfo lexicon = new FileInfo("LEXICON");
    StreamReader reader = lexicon.OpenText();
    string line = "";
@@ -35,13 +35,13 @@ public class App
      continue;
     string key = line.Substring(0, index).Trim();
     string value = line.Substring(index).Trim();
-    if (vocalbulary[key] == null)
-     vocalbulary.Add(key, value);
+    if (vocabulary[key] == null)
+     vocabulary.Add(key, value);
    } while (line != null);
    reader.Close();
    Stream f = File.Open("lex.dat", FileMode.Create);
    IFormatter formatter = new BinaryFormatter();
-   formatter.Serialize(f, vocalbulary);
+   formatter.Serialize(f, vocabulary);
    f.Close();
   }
   catch (Exception e)
